@@ -1,4 +1,4 @@
-# PREFIX: the folder whose src/ is served (the tests serve a copy with a fresh database).
+# PREFIX holds the src/ to serve (the tests serve a copy).
 PREFIX ?= $(CURDIR)
 export PATH := $(CURDIR)/stubs:$(PATH)
 
@@ -6,7 +6,7 @@ build: src/bin/Telerik.Web.UI.dll src/App_Data/passwords.db
 
 src/bin/Telerik.Web.UI.dll: stubs/Telerik.Web.UI.vb
 	mkdir -p src/bin
-	vbnc -target:library -out:$@ -rootnamespace:Telerik.Web.UI -r:System.Web.dll -r:System.Data.dll $<
+	vbnc -target:library -out:$@ -rootnamespace:Telerik.Web.UI -r:System.Web.dll -r:System.Data.dll -r:System.Core.dll $<
 
 src/App_Data/passwords.db:
 	sqlite3 $@ < src/App_Data/schema.sql

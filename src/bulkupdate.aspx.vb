@@ -1,5 +1,3 @@
-Option Infer On
-
 Imports System.Collections.Generic
 Imports System.Data
 Imports System.Globalization
@@ -25,9 +23,10 @@ Partial Class passwords_Shared_bulkupdate
         If Request.QueryString("PasswordListID") IsNot Nothing Then Session("PasswordListID") = CInt(Request.QueryString("PasswordListID"))
         Dim list = GetTable("SELECT * FROM PasswordLists WHERE PasswordListID = @PasswordListID").Rows(0)
         Session("PasswordList") = list("PasswordList")
+        ' Each *_Visible checkbox and GenericField label text box of the page is named like its column.
         For Each column As DataColumn In list.Table.Columns
             Dim field = FindControl(column.ColumnName)
-            If TypeOf field Is CheckBox Then CType(field, CheckBox).Checked = CBool(list(column))
+            If TypeOf field Is CheckBox Then CType(field, CheckBox).Checked = list(column).ToString() = "1"
             If TypeOf field Is TextBox Then CType(field, TextBox).Text = list(column).ToString()
         Next
         AccountTypeDiv.Visible = AccountType_Visible.Checked
@@ -48,37 +47,33 @@ Partial Class passwords_Shared_bulkupdate
 
     Protected Sub ExportButton_Click(sender As Object, e As EventArgs) Handles ExportButton.Click
         Dim columns = ListColumns()
-        Dim passwords = GetTable("SELECT " & String.Join(", ", Values(columns, "Field")) & " FROM Passwords WHERE PasswordListID = @PasswordListID ORDER BY PasswordID")
         Response.Clear()
         Response.ContentType = "text/csv"
         Response.AddHeader("Content-Disposition", "attachment; filename=passwords.csv")
         Response.Write(String.Join(",", Values(columns, "ColumnName")) & vbCrLf)
-        For Each password As DataRow In passwords.Rows
+        For Each password As DataRow In GetTable("SELECT " & String.Join(", ", Values(columns, "Field")) & " FROM Passwords WHERE PasswordListID = @PasswordListID").Rows
             Response.Write(String.Join(",", password.ItemArray) & vbCrLf)
         Next
         Response.End()
     End Sub
 
     Protected Sub TestImportButton_Click(sender As Object, e As EventArgs) Handles TestImportButton.Click
-        Dim faults As New List(Of String)
-        Dim records = ReadUpload(faults)
-        If records Is Nothing Then Return
-        ShowMessage(If(faults.Count > 0, String.Join(vbLf, faults), "The file is valid: " & records.Count & " password(s) would be updated."))
+        Dim faults As New List(Of String), records = ReadUpload(faults)
+        If records IsNot Nothing Then ShowMessage(If(faults.Count > 0, String.Join(vbLf, faults), "The file is valid: " & records.Count & " password(s) would be updated."))
     End Sub
 
     Protected Sub ImportPasswordsButton_Click(sender As Object, e As EventArgs) Handles ImportPasswordsButton.Click
-        Dim faults As New List(Of String)
-        Dim records = ReadUpload(faults)
+        Dim faults As New List(Of String), records = ReadUpload(faults)
         If records Is Nothing Then Return
         If faults.Count > 0 Then
             ShowMessage(String.Join(vbLf, faults) & vbLf & "No passwords were updated.")
             Return
         End If
         Dim fields = Values(ListColumns(), "Field")
+        Dim sql = "UPDATE Passwords SET " & String.Join(", ", fields.Skip(1).Select(Function(field) field & " = @" & field)) & " WHERE PasswordID = @PasswordID AND PasswordListID = @PasswordListID"
         Using connection = OpenConnection(), transaction = connection.BeginTransaction()
             For Each record In records
-                Using command As New SqliteCommand("UPDATE Passwords SET " & String.Join(", ", fields.Skip(1).Select(Function(field) field & " = @" & field)) &
-                        " WHERE PasswordID = @PasswordID AND PasswordListID = @PasswordListID", connection, transaction)
+                Using command As New SqliteCommand(sql, connection, transaction)
                     For index = 0 To fields.Length - 1
                         command.Parameters.AddWithValue("@" & fields(index), If(record(index) = "", DBNull.Value, CObj(record(index))))
                     Next
@@ -89,13 +84,11 @@ Partial Class passwords_Shared_bulkupdate
             transaction.Commit()
         End Using
         If NotifyUsers.SelectedValue = "True" Then
+            Dim subject = "Passwords updated in the Password List '" & Session("PasswordList").ToString() & "'"
             Using client As New SmtpClient()
                 For Each address In Values(GetTable("SELECT EmailAddress FROM PasswordListPermissions WHERE PasswordListID = @PasswordListID"), "EmailAddress")
-                    Dim message As New MailMessage()
+                    Dim message As New MailMessage() With {.Subject = subject, .Body = subject & ":" & vbCrLf & String.Join(vbCrLf, records.Select(Function(record) record(1)))}
                     message.To.Add(address)
-                    message.Subject = "Passwords updated in the Password List '" & Session("PasswordList").ToString() & "'"
-                    message.Body = "The following passwords in the Password List '" & Session("PasswordList").ToString() & "' have been updated:" & vbCrLf &
-                        String.Join(vbCrLf, records.Select(Function(record) record(1)))
                     client.Send(message)
                 Next
             End Using
@@ -103,8 +96,7 @@ Partial Class passwords_Shared_bulkupdate
         ShowMessage(records.Count & " password(s) updated.")
     End Sub
 
-    ' Shows what RadUpload1 took, then reads its CSV file line by line and checks each value against the list's columns.
-    ' Returns Nothing when no CSV file was uploaded.
+    ' Shows what RadUpload1 took; reads its CSV file and checks each value by the list's columns. Nothing when no CSV file.
     Private Function ReadUpload(faults As List(Of String)) As List(Of String())
         repeaterResults.DataSource = RadUpload1.UploadedFiles
         repeaterResults.DataBind()
@@ -117,11 +109,11 @@ Partial Class passwords_Shared_bulkupdate
             ShowMessage("Please select a CSV file first.")
             Return Nothing
         End If
-        Dim columns = ListColumns()
+        Dim columns = ListColumns(), header = String.Join(",", Values(columns, "ColumnName"))
         Dim passwordIDs = Values(GetTable("SELECT PasswordID FROM Passwords WHERE PasswordListID = @PasswordListID"), "PasswordID")
         Dim accountTypes = Values(GetTable("SELECT AccountType FROM AccountTypes"), "AccountType")
         Dim lines = New StreamReader(RadUpload1.UploadedFiles(0).InputStream).ReadToEnd().Split({vbCrLf, vbLf}, StringSplitOptions.None)
-        If lines(0) <> String.Join(",", Values(columns, "ColumnName")) Then faults.Add("Line 1: the header line must be the exported one: " & String.Join(",", Values(columns, "ColumnName")))
+        If lines(0) <> header Then faults.Add("Line 1: the header must be " & header)
         Dim records As New List(Of String())
         For number = 2 To lines.Length
             If lines(number - 1) = "" Then Continue For
@@ -132,12 +124,12 @@ Partial Class passwords_Shared_bulkupdate
                 Continue For
             End If
             For index = 0 To record.Length - 1
-                Dim column = columns.Rows(index), value = record(index), fault = ""
+                Dim column = columns.Rows(index), field = column("Field").ToString(), value = record(index), fault = ""
                 If value = "" AndAlso CBool(column("Required")) Then fault = "is required"
                 If Not IsDBNull(column("Size")) AndAlso value.Length > CInt(column("Size")) Then fault = "is longer than " & column("Size").ToString() & " characters"
-                If column("Field").ToString() = "PasswordID" AndAlso Not passwordIDs.Contains(value) Then fault = "'" & value & "' is not a password of this list"
-                If column("Field").ToString() = "ExpiryDate" AndAlso value <> "" AndAlso Not Date.TryParseExact(value, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, Nothing) Then fault = "'" & value & "' is not a yyyy-MM-dd date"
-                If column("Field").ToString() = "AccountType" AndAlso value <> "" AndAlso Not accountTypes.Contains(value) Then fault = "'" & value & "' is not an account type"
+                If field = "PasswordID" AndAlso Not passwordIDs.Contains(value) Then fault = "'" & value & "' is not a password of this list"
+                If field = "ExpiryDate" AndAlso value <> "" AndAlso Not Date.TryParseExact(value, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, Nothing) Then fault = "'" & value & "' is not a yyyy-MM-dd date"
+                If field = "AccountType" AndAlso value <> "" AndAlso Not accountTypes.Contains(value) Then fault = "'" & value & "' is not an account type"
                 If fault <> "" Then faults.Add("Line " & number & ": " & column("ColumnName").ToString() & " " & fault & ".")
             Next
         Next
@@ -182,6 +174,6 @@ Partial Class passwords_Shared_bulkupdate
     End Function
 
     Private Sub ShowMessage(message As String)
-        litHead.Text = "<script type=""text/javascript"">alert(""" & HttpUtility.JavaScriptStringEncode(message) & """);</script>"
+        litHead.Text = "<script>alert(""" & HttpUtility.JavaScriptStringEncode(message) & """);</script>"
     End Sub
 End Class

@@ -1,19 +1,16 @@
-' Stand-in for Telerik UI for ASP.NET AJAX (assembly Telerik.Web.UI), a sold library that no registry serves:
-' a small working replacement of just the controls and members that bulkupdate.aspx and its code-behind use,
-' in the namespace Telerik.Web.UI (the Makefile's -rootnamespace).
-' Markup settings that it does not act on (Skin, EmptyMessage, ClientSettings, ...) are kept through IAttributeAccessor.
-Option Infer On
-
+' Stands in for Telerik UI for ASP.NET AJAX, a sold library: just the controls and members that bulkupdate.aspx uses,
+' in namespace Telerik.Web.UI (the Makefile's -rootnamespace). Markup settings it does not act on (Skin, ...) are kept
+' in WebControl's Attributes.
 Imports System.Collections.Generic
-Imports System.ComponentModel
 Imports System.Data
 Imports System.IO
+Imports System.Linq
 Imports System.Web
 Imports System.Web.UI
 Imports System.Web.UI.WebControls
 
 Namespace Global.Telerik.Web
-    Public NotInheritable Class SkinRegistrar
+    Public Class SkinRegistrar
         Public Shared Function GetWebResourceUrl(page As Page, type As Type, name As String) As String
             Return page.ClientScript.GetWebResourceUrl(type, name)
         End Function
@@ -21,16 +18,7 @@ Namespace Global.Telerik.Web
 End Namespace
 
 Public Class Settings
-    Implements IAttributeAccessor
-    Private ReadOnly _values As New Dictionary(Of String, String)(StringComparer.OrdinalIgnoreCase)
-
-    Public Function GetAttribute(key As String) As String Implements IAttributeAccessor.GetAttribute
-        Return If(_values.ContainsKey(key), _values(key), Nothing)
-    End Function
-
-    Public Sub SetAttribute(key As String, value As String) Implements IAttributeAccessor.SetAttribute
-        _values(key) = value
-    End Sub
+    Inherits WebControl
 End Class
 
 Public Class GridSettings
@@ -110,16 +98,11 @@ Public Class GridNeedDataSourceEventArgs
 End Class
 
 Public Class GridDataItem
-    Inherits TableRow
-    Implements IDataItemContainer
-    Public ReadOnly Property DataItem As Object Implements IDataItemContainer.DataItem
-    Public ReadOnly Property DataItemIndex As Integer Implements IDataItemContainer.DataItemIndex
-    Public ReadOnly Property DisplayIndex As Integer Implements IDataItemContainer.DisplayIndex
+    Inherits DataGridItem
 
     Public Sub New(dataItem As Object, index As Integer)
+        MyBase.New(index, index, ListItemType.Item)
         Me.DataItem = dataItem
-        DataItemIndex = index
-        DisplayIndex = index
     End Sub
 End Class
 
@@ -148,10 +131,6 @@ Public Class RadGrid
     Public ReadOnly Property GroupingSettings As New Settings()
     Public ReadOnly Property ClientSettings As New GridSettings()
     Public ReadOnly Property FilterMenu As New GridSettings()
-
-    Public Sub New()
-        MyBase.New(HtmlTextWriterTag.Div)
-    End Sub
 
     ' A header click sorts by its column, ascending, then descending on the next click.
     Public Sub RaisePostBackEvent(argument As String) Implements IPostBackEventHandler.RaisePostBackEvent
@@ -210,17 +189,18 @@ Public Class RadComboBox
         MyBase.New(HtmlTextWriterTag.Select)
     End Sub
 
+    ' Items added in code stay over postbacks.
     Protected Overrides Function SaveViewState() As Object
-        Return New Triplet(MyBase.SaveViewState(), Items.ConvertAll(Function(item) item.Text).ToArray(), Items.ConvertAll(Function(item) item.Value).ToArray())
+        ViewState("Items") = Items.SelectMany(Function(item) {item.Text, item.Value}).ToArray()
+        Return MyBase.SaveViewState()
     End Function
 
     Protected Overrides Sub LoadViewState(savedState As Object)
-        Dim state = CType(savedState, Triplet)
-        MyBase.LoadViewState(state.First)
-        Dim texts = CType(state.Second, String()), values = CType(state.Third, String())
+        MyBase.LoadViewState(savedState)
+        Dim saved = CType(ViewState("Items"), String())
         Items.Clear()
-        For index = 0 To texts.Length - 1
-            Items.Add(New RadComboBoxItem(texts(index), values(index)))
+        For index = 0 To saved.Length - 1 Step 2
+            Items.Add(New RadComboBoxItem(saved(index), saved(index + 1)))
         Next
     End Sub
 
@@ -255,15 +235,10 @@ End Class
 Public Class RadUpload
     Inherits WebControl
     Public Property TargetFolder As String
-    <TypeConverter(GetType(StringArrayConverter))>
-    Public Property AllowedFileExtensions As String()
+    Public Property AllowedFileExtensions As String
     Public Property OverwriteExistingFiles As Boolean
     Public ReadOnly Property UploadedFiles As New List(Of UploadedFile)
     Public ReadOnly Property InvalidFiles As New List(Of UploadedFile)
-
-    Public Sub New()
-        MyBase.New(HtmlTextWriterTag.Input)
-    End Sub
 
     ' Saves each chosen file with an allowed extension into TargetFolder.
     Protected Overrides Sub OnLoad(e As EventArgs)
@@ -271,7 +246,7 @@ Public Class RadUpload
         Dim posted = Page.Request.Files(UniqueID)
         If posted Is Nothing OrElse posted.FileName = "" Then Return
         Dim file As New UploadedFile(posted)
-        If Array.IndexOf(AllowedFileExtensions, Path.GetExtension(file.GetName()).ToLowerInvariant()) < 0 Then
+        If Array.IndexOf(AllowedFileExtensions.Split(","c), Path.GetExtension(file.GetName()).ToLowerInvariant()) < 0 Then
             InvalidFiles.Add(file)
             Return
         End If
@@ -279,7 +254,6 @@ Public Class RadUpload
         Directory.CreateDirectory(folder)
         Dim target = Path.Combine(folder, file.GetName())
         If OverwriteExistingFiles OrElse Not IO.File.Exists(target) Then posted.SaveAs(target)
-        posted.InputStream.Position = 0
         UploadedFiles.Add(file)
     End Sub
 
@@ -288,9 +262,7 @@ Public Class RadUpload
         Page.Form.Enctype = "multipart/form-data"
     End Sub
 
-    Protected Overrides Sub AddAttributesToRender(writer As HtmlTextWriter)
-        writer.AddAttribute(HtmlTextWriterAttribute.Type, "file")
-        writer.AddAttribute(HtmlTextWriterAttribute.Name, UniqueID)
-        MyBase.AddAttributesToRender(writer)
+    Protected Overrides Sub Render(writer As HtmlTextWriter)
+        writer.Write("<input type=""file"" id=""" & ClientID & """ name=""" & UniqueID & """ />")
     End Sub
 End Class
