@@ -1,4 +1,4 @@
--- Sample data, for the rest of the password manager, which makes lists, passwords and users.
+-- Stands in for the rest of the password manager, which makes lists, passwords and users.
 INSERT INTO PasswordLists (PasswordListID, PasswordList, UserName_Visible, GenericField1_Visible, GenericField1_Label,
     AccountType_Visible, Password_Visible, ExpiryDate_Visible, Notes_Visible) VALUES (1, 'Web Servers', 1, 1, 'Host', 1, 1, 1, 1);
 INSERT INTO Passwords (PasswordListID, Title, UserName, GenericField1, AccountType, Password, ExpiryDate, Notes) VALUES

@@ -14,9 +14,9 @@ def site(tmp_path_factory):
     root = tmp_path_factory.mktemp("site")
     shutil.copytree(REPO / "src", root / "src", ignore=shutil.ignore_patterns("*.db"))
     db = sqlite3.connect(root / "src/App_Data/passwords.db", isolation_level=None)
-    db.executescript((REPO / "src/App_Data/schema.sql").read_text() + "INSERT INTO AccountTypes (AccountType) VALUES ('Linux');")
+    db.executescript((REPO / "src/App_Data/schema.sql").read_text() + "INSERT INTO AccountTypes VALUES (1, 'Linux');")
     server = subprocess.Popen(["make", "-s", "run", f"PREFIX={root}"], cwd=REPO, stdout=open(root / "log", "w"), start_new_session=True)
-    while socket.socket().connect_ex(("127.0.0.1", 8080)):
+    while server.poll() is None and any(socket.socket().connect_ex(("127.0.0.1", port)) for port in (8080, 9000, 2525)):
         time.sleep(1)
     yield db, root / "log"
     os.killpg(server.pid, signal.SIGTERM)
