@@ -112,7 +112,10 @@ Partial Class passwords_Shared_bulkupdate
         Dim columns = ListColumns(), header = String.Join(",", Values(columns, "ColumnName"))
         Dim passwordIDs = Values(GetTable("SELECT PasswordID FROM Passwords WHERE PasswordListID = @PasswordListID"), "PasswordID")
         Dim accountTypes = Values(GetTable("SELECT AccountType FROM AccountTypes"), "AccountType")
-        Dim lines = New StreamReader(RadUpload1.UploadedFiles(0).InputStream).ReadToEnd().Split({vbCrLf, vbLf}, StringSplitOptions.None)
+        Dim lines As String()
+        Using reader As New StreamReader(RadUpload1.UploadedFiles(0).InputStream)
+            lines = reader.ReadToEnd().Split({vbCrLf, vbLf}, StringSplitOptions.None)
+        End Using
         If lines(0) <> header Then faults.Add("Line 1: the header must be " & header)
         Dim records As New List(Of String())
         For number = 2 To lines.Length
